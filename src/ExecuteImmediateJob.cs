@@ -40,11 +40,15 @@ namespace Zensaro.WorkflowFramework
         }
 
         /// <summary>
-        /// The captureOutput flag is not read; calling this overload always redirects and captures
-        /// standard output.
+        /// When captureOutput is false, runs the job as RunJob(jobName, arguments) does and captures
+        /// nothing.
         /// </summary>
         public int RunJob(string jobName, string arguments,bool captureOutput)
         {
+            if (!captureOutput)
+            {
+                return RunJob(jobName, arguments);
+            }
             m_outputString = new StringBuilder();
             m_process = new Process();
             m_processStartInfo = new ProcessStartInfo();
@@ -59,9 +63,11 @@ namespace Zensaro.WorkflowFramework
             m_process.EnableRaisingEvents = true;
             m_process.OutputDataReceived += (sender, e) =>
             {
-                // Line breaks are dropped, so captured lines are joined with no separator; e.Data
-                // is null at end of stream, and appending null adds nothing.
-                this.m_outputString.Append(e.Data);
+                // Each line keeps its line break; e.Data is null at end of stream and is skipped.
+                if (e.Data != null)
+                {
+                    this.m_outputString.AppendLine(e.Data);
+                }
             };
             try
             {
@@ -86,7 +92,7 @@ namespace Zensaro.WorkflowFramework
         }
 
         /// <summary>
-        /// Only drops references; the Process object itself is never disposed here.
+        /// Disposes the Process of the last run and drops the references.
         /// </summary>
         public void Dispose()
         {
@@ -96,6 +102,7 @@ namespace Zensaro.WorkflowFramework
             }
             if (m_process != null)
             {
+                m_process.Dispose();
                 m_process = null;
             }
             if (m_outputString != null)
