@@ -15,6 +15,7 @@ namespace Zensaro.WorkflowFramework
         public int RunJob(string jobName, string arguments)
         {
             
+                m_process?.Dispose();
                 m_process = new Process();
                 m_processStartInfo = new ProcessStartInfo();
                 m_processStartInfo.CreateNoWindow = true;
@@ -50,6 +51,7 @@ namespace Zensaro.WorkflowFramework
                 return RunJob(jobName, arguments);
             }
             m_outputString = new StringBuilder();
+            m_process?.Dispose();
             m_process = new Process();
             m_processStartInfo = new ProcessStartInfo();
             m_processStartInfo.CreateNoWindow = true;
@@ -78,6 +80,8 @@ namespace Zensaro.WorkflowFramework
                 ErrMsg = ex.Message;
                 return -1;     // failed-to-start error code
             }
+            // Standard input is closed at once, so a job that reads it sees its end and does not wait.
+            m_process.StandardInput.Close();
             // Asynchronous reading must begin only after Start succeeds; it drains stdout so the
             // child cannot block on a full pipe while WaitForExit waits.
             m_process.BeginOutputReadLine();

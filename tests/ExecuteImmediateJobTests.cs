@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Zensaro.WorkflowFramework.Tests
@@ -20,6 +21,17 @@ namespace Zensaro.WorkflowFramework.Tests
             {
                 Assert.Equal(2, job.RunJob("sh", "-c \"echo one; echo two; exit 2\"", true));
                 Assert.Equal("one\ntwo\n", job.CapturedOutput);
+            }
+        }
+
+        [Fact]
+        public void CaptureEndsAJobThatReadsStandardInput()
+        {
+            using (ExecuteImmediateJob job = new ExecuteImmediateJob())
+            {
+                Task<int> run = Task.Run(() => job.RunJob("sh", "-c \"cat; echo done\"", true));
+                Assert.True(run.Wait(10000));
+                Assert.Equal("done\n", job.CapturedOutput);
             }
         }
 
