@@ -21,7 +21,6 @@ namespace Zensaro.WorkflowFramework
                 m_processStartInfo.UseShellExecute = false;
                 m_processStartInfo.Arguments = arguments;
                 m_processStartInfo.FileName = jobName;
-                m_process = new Process();
                 m_process.StartInfo = m_processStartInfo;
                 m_process.EnableRaisingEvents = true;
                 try
@@ -59,7 +58,6 @@ namespace Zensaro.WorkflowFramework
             m_processStartInfo.UseShellExecute = false;
             m_processStartInfo.Arguments = arguments;
             m_processStartInfo.FileName = jobName;
-            m_process = new Process();
             m_process.StartInfo = m_processStartInfo;
             m_process.EnableRaisingEvents = true;
             m_process.OutputDataReceived += (sender, e) =>
